@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 namespace TestSL4WithRIA
 {
@@ -20,6 +18,7 @@ namespace TestSL4WithRIA
             this.UnhandledException += this.Application_UnhandledException;
 
             this.InitializeComponent();
+            this.ApplicationLifetimeObjects.Add(new WebContext());
         }
 
         private void Application_Startup(object sender, StartupEventArgs e)

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using TestSL4WithRIA.Web;
 using System.ServiceModel.DomainServices.Client;
 using System.Net.NetworkInformation;
