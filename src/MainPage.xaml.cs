@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using TestSL4WithRIA.Web;
 using System.ServiceModel.DomainServices.Client;
-using System.Net.NetworkInformation;
 
 namespace TestSL4WithRIA
 {
